@@ -279,6 +279,7 @@ public class InGameGUI : MonoBehaviour
 			showObjComplete = false;
 			showObjective = false;
 			showNextObjective = true;
+			objectiveText = nextObjectiveText;
 			objGUIPositionTimer = Time.fixedTime + objGUIEaseTime;
 			nextObjTimer = Time.fixedTime + nextObjDuration;
 		}
@@ -1161,6 +1162,7 @@ public class InGameGUI : MonoBehaviour
 	public virtual void ObjectiveCompleted(string nextObjText)
 	{
 		objCompletedAS.Play();
+		nextObjectiveText = nextObjText;
 		showObjComplete = true;
 		objCompleteTimer = Time.fixedTime + objCompleteDuration;
 	}

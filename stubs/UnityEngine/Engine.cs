@@ -285,14 +285,6 @@ namespace UnityEngine
 		public float g;
 		public float b;
 		public float a;
-
-		public Color(float r, float g, float b, float a)
-		{
-			this.r = r;
-			this.g = g;
-			this.b = b;
-			this.a = a;
-		}
 	}
 
 	public struct Matrix4x4

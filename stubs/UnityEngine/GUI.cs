@@ -48,7 +48,7 @@ namespace UnityEngine
 		// Each OnGUI starts from the engine's defaults
 		internal static void Begin()
 		{
-			color = new Color(1f, 1f, 1f, 1f);
+			color = new Color { r = 1f, g = 1f, b = 1f, a = 1f };
 			matrix = new Matrix4x4();
 			tooltip = "";
 		}

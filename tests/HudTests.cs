@@ -32,6 +32,15 @@ public class HudTests : GameTest
 
 		Host.Step("click Continue");
 		Assert.False(AudioListener.pause);
+
+		// A HUD with no clips assigned has no sources, and its notices and screens still work
+		InGameGUI silent = (InGameGUI)new GameObject("Silent HUD").AddComponent(typeof(InGameGUI), c => typeof(InGameGUI).GetFields().Where(f => f.FieldType != typeof(AudioClip)).ToList().ForEach(f => f.SetValue(c, f.GetValue(hud))));
+		Assert.False(Field<AudioSource>(silent, "clickAS"));
+		silent.CheckpointReached();
+		silent.ObjectiveCompleted("Drop the passenger off");
+		silent.ErrorMessage(enumErrorMessageType.Crash);
+		Host.Step("click Main Menu");
+		Assert.Equal(0, Application.loadedLevel);
 	}
 
 	[Fact]

@@ -106,6 +106,12 @@ public class MenuTests : GameTest
 		Assert.Contains("Settings", Drawn);
 		Assert.Contains("slider 0.3", Drawn);
 		Assert.Contains("slider 4", Drawn);
+
+		// A scene with no click sound assigned still carries out the click
+		Host.Load(0);
+		((MainMenuController)GameObject.Find("Main Menu").GetComponent(typeof(MainMenuController))).clickSound = null;
+		Host.Step("click Play Game");
+		Assert.Contains("Select Objective", Drawn);
 	}
 
 	[Fact]

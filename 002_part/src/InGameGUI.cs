@@ -420,7 +420,7 @@ public class InGameGUI : MonoBehaviour
 
  		if(GUILayout.Button(new GUIContent("MENU"), GUI.skin.customStyles[9], GUILayout.Width(160), GUILayout.Height(40)))
 		{
-			clickAS.Play();
+			if(clickAS) clickAS.Play();
 			showMenu = true;
 			pauseGame = true;
 		}
@@ -563,7 +563,7 @@ public class InGameGUI : MonoBehaviour
 		 			// failure screen is up.
 		 			if(GUILayout.Button(new GUIContent("Pay " + coinAmount + " Coins"), GUILayout.Width(180), GUILayout.Height(45)) || (showError && Input.GetKeyDown(KeyCode.Space)))
 					{
-						clickAS.Play();
+						if(clickAS) clickAS.Play();
 						showError = false;
 						pauseGame = false;
 						TakeCoins(coinAmount);
@@ -573,7 +573,7 @@ public class InGameGUI : MonoBehaviour
 
 			if(GUILayout.Button(new GUIContent("Restart Level"), GUILayout.Width(180), GUILayout.Height(45)))
 			{
-				clickAS.Play();
+				if(clickAS) clickAS.Play();
 				LoadLevel(Application.loadedLevel);
 			}
 		}
@@ -588,7 +588,7 @@ public class InGameGUI : MonoBehaviour
 						// The dialog closes and the damage resets without waiting for the coin
 						// callback. The callback only logs the result.
 						TakeCoins(coinAmount);
-						clickAS.Play();
+						if(clickAS) clickAS.Play();
 						showError = false;
 						pauseGame = false;
 						((PlayerControls)vehicle.GetComponent(typeof(PlayerControls))).ResetDamage();
@@ -598,7 +598,7 @@ public class InGameGUI : MonoBehaviour
 
 			if(GUILayout.Button(new GUIContent("Restart Level"), GUILayout.Width(180), GUILayout.Height(45)))
 			{
-				clickAS.Play();
+				if(clickAS) clickAS.Play();
 				LoadLevel(Application.loadedLevel);
 			}
 		}
@@ -606,7 +606,7 @@ public class InGameGUI : MonoBehaviour
 		{
 			if(GUILayout.Button(new GUIContent("Restart Level"), GUILayout.Width(180), GUILayout.Height(45)) || (showError && Input.GetKeyDown(KeyCode.Space)))
 			{
-				clickAS.Play();
+				if(clickAS) clickAS.Play();
 				LoadLevel(Application.loadedLevel);
 			}
 
@@ -614,7 +614,7 @@ public class InGameGUI : MonoBehaviour
 		
 		if(GUILayout.Button(new GUIContent("Main Menu"), GUILayout.Width(180), GUILayout.Height(45)))
 		{
-			clickAS.Play();
+			if(clickAS) clickAS.Play();
 			LoadLevel(0);
 		}
 		
@@ -732,7 +732,7 @@ public class InGameGUI : MonoBehaviour
 			{
 				if(GUILayout.Button(new GUIContent("Next objective"), GUILayout.Width(180), GUILayout.Height(45)) || (showLevelCompleted && Input.GetKeyDown(KeyCode.Space)))
 				{
-					clickAS.Play();
+					if(clickAS) clickAS.Play();
 					showLevelCompleted = false;
 					// The mission index is advanced before its level id is looked up, so the load
 					// uses the new mission.
@@ -745,13 +745,13 @@ public class InGameGUI : MonoBehaviour
 		// Replay mission
 		if(GUILayout.Button(new GUIContent("Replay"), GUILayout.Width(180), GUILayout.Height(45)))
 		{
-			clickAS.Play();
+			if(clickAS) clickAS.Play();
 			LoadLevel(Global.missionLevelID[Global.GetCurrentMission()]);
 		}
 		
 		if(GUILayout.Button(new GUIContent("Main menu"), GUILayout.Width(180), GUILayout.Height(45)))
 		{
-			clickAS.Play();
+			if(clickAS) clickAS.Play();
 			LoadLevel(0);
 		}
 				
@@ -780,18 +780,18 @@ public class InGameGUI : MonoBehaviour
 		{
 			showMenu = false;
 			pauseGame = false;
-			clickAS.Play();
+			if(clickAS) clickAS.Play();
 		}
 		
 		if(GUILayout.Button(new GUIContent("Restart level"), GUILayout.Width(180), GUILayout.Height(45)))
 		{
-			clickAS.Play();
+			if(clickAS) clickAS.Play();
 			LoadLevel(Application.loadedLevel);
 		}
 
 		if(GUILayout.Button(new GUIContent("Main menu"), GUILayout.Width(180), GUILayout.Height(45)))
 		{
-			clickAS.Play();
+			if(clickAS) clickAS.Play();
 			LoadLevel(0);
 		}
 		GUILayout.FlexibleSpace();
@@ -943,7 +943,7 @@ public class InGameGUI : MonoBehaviour
 				Global.GetMissionController().StartLevelTimer();
 			}
 
-			clickAS.Play();
+			if(clickAS) clickAS.Play();
 			
 			// Dismissing the start message also slides in the next-objective banner for
 			// nextObjDuration seconds.
@@ -1048,7 +1048,7 @@ public class InGameGUI : MonoBehaviour
 		GUI.BeginGroup(new Rect(Screen.width / 2 - centerWidth / 2, Screen.height - centerHeight - 56, centerWidth, centerHeight));
 		if(GUI.Button(new Rect(centerWidth / 2 - 90, 0, 180, 45), "Main Menu"))
 		{
-			clickAS.Play();
+			if(clickAS) clickAS.Play();
 			LoadLevel(0);
 		}
 		GUI.EndGroup();
@@ -1142,7 +1142,7 @@ public class InGameGUI : MonoBehaviour
 		
 		// A failure pauses the game, and the error screen takes over OnGUI from the HUD and the
 		// menu.
-		objFailedAS.Play();
+		if(objFailedAS) objFailedAS.Play();
 		pauseGame = true;
 		showError = true;
 	}
@@ -1156,12 +1156,12 @@ public class InGameGUI : MonoBehaviour
 	{
 		showCheckpointReached = true;
 		checkpointReachedTimer = Time.fixedTime + checkpointReachedDuration;
-		checkpointAS.Play();
+		if(checkpointAS) checkpointAS.Play();
 	}
 	
 	public virtual void ObjectiveCompleted(string nextObjText)
 	{
-		objCompletedAS.Play();
+		if(objCompletedAS) objCompletedAS.Play();
 		nextObjectiveText = nextObjText;
 		showObjComplete = true;
 		objCompleteTimer = Time.fixedTime + objCompleteDuration;
@@ -1169,7 +1169,7 @@ public class InGameGUI : MonoBehaviour
 	
 	public virtual void LevelCompleted(int s, float oldTime, float t)
 	{
-		objCompletedAS.Play();
+		if(objCompletedAS) objCompletedAS.Play();
 		pauseGame = true;
 		levelCompletedStatus = s;
 		levelCompletedTime = t;

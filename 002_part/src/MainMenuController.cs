@@ -197,7 +197,7 @@ public class MainMenuController : UnityEngine.MonoBehaviour {
 
 		if(GUI.Button(new UnityEngine.Rect(Screen.width - 256, Screen.height * .55f, buttonMainMenuBG.width, buttonMainMenuBG.height), new UnityEngine.GUIContent("Play Game"), GUI.skin.customStyles[8]))	{
 
-			clickAS.Play();	
+			if(clickAS) clickAS.Play();	
 			
 			menuID = 1;
 			
@@ -205,7 +205,7 @@ public class MainMenuController : UnityEngine.MonoBehaviour {
 
 		if(GUI.Button(new UnityEngine.Rect(Screen.width - 320, Screen.height * .55f + buttonMainMenuBG.height * 1.5f, buttonMainMenuBG.width, buttonMainMenuBG.height), new UnityEngine.GUIContent("Settings"), GUI.skin.customStyles[8]))	{
 
-			clickAS.Play();	
+			if(clickAS) clickAS.Play();	
 			
 			menuID = 2;
 			
@@ -254,7 +254,7 @@ public class MainMenuController : UnityEngine.MonoBehaviour {
 				// IsLevelEnabled allows it.
 				if(GUILayout.Button(btnContent, btnStyle, GUILayout.Width(buttonWidth), GUILayout.Height(buttonHeight)) && IsLevelEnabled(levelID)) {
 
-					clickAS.Play();
+					if(clickAS) clickAS.Play();
 					// The current mission is set before loading, so the loaded scene can read
 					// which mission was chosen.
 					Global.SetCurrentMission(levelID);
@@ -278,7 +278,7 @@ public class MainMenuController : UnityEngine.MonoBehaviour {
 		UnityEngine.GUILayout.FlexibleSpace();
 
 		if(UnityEngine.GUILayout.Button(new UnityEngine.GUIContent("Back"), UnityEngine.GUILayout.Width(buttonWidth), UnityEngine.GUILayout.Height(buttonHeight))) {
-			clickAS.Play();
+			if(clickAS) clickAS.Play();
 			menuID = 0;
 		}
 
@@ -348,7 +348,7 @@ public class MainMenuController : UnityEngine.MonoBehaviour {
 		UnityEngine.GUILayout.FlexibleSpace();
 
 		if(UnityEngine.GUILayout.Button(new UnityEngine.GUIContent("Apply"), UnityEngine.GUILayout.Width(180), UnityEngine.GUILayout.Height(45))) {
-			clickAS.Play();
+			if(clickAS) clickAS.Play();
 			menuID = 0;
 
 			Global.SetVolume(masterVolumeSlider);
@@ -357,7 +357,7 @@ public class MainMenuController : UnityEngine.MonoBehaviour {
 		}
 
 		if(UnityEngine.GUILayout.Button(new UnityEngine.GUIContent("Cancel"), UnityEngine.GUILayout.Width(180), UnityEngine.GUILayout.Height(45))) {
-			clickAS.Play();
+			if(clickAS) clickAS.Play();
 			menuID = 0;
 		}
 		
@@ -391,7 +391,7 @@ public class MainMenuController : UnityEngine.MonoBehaviour {
 		UnityEngine.GUILayout.FlexibleSpace();
 		
 		if(UnityEngine.GUILayout.Button(new UnityEngine.GUIContent("Back"), UnityEngine.GUILayout.Width(180), UnityEngine.GUILayout.Height(45))) {
-			clickAS.Play();
+			if(clickAS) clickAS.Play();
 			menuID = 0;
 		}
 		

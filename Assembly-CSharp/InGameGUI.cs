@@ -966,9 +966,8 @@ public class InGameGUI : MonoBehaviour
 		// then fades linearly to 0 at expiry.
 		if(objCompleteTimer > Time.fixedTime - 1)
 		{
-			float t = objCompleteTimer - Time.fixedTime;
 			Color temp = GUI.color;
-			temp.a = t;
+			temp.a = objCompleteTimer - Time.fixedTime;
 			GUI.color = temp;
 		}
 		
@@ -1001,9 +1000,8 @@ public class InGameGUI : MonoBehaviour
 		// checkpoint timer.
 		if(checkpointReachedTimer > Time.fixedTime - 1)
 		{
-			float t = checkpointReachedTimer - Time.fixedTime;
 			Color temp = GUI.color;
-			temp.a = t;
+			temp.a = checkpointReachedTimer - Time.fixedTime;
 			GUI.color = temp;
 		}
 
@@ -1070,28 +1068,27 @@ public class InGameGUI : MonoBehaviour
 			startMessageBestTimeString = ConvertToTimeString(Global.GetMissionRecord(Global.GetCurrentMission()));
 		}
 		
-		int status = startMessageCurrentStatus;
-		if(status == Global.LEVEL_STATUS_NOT_COMPLETED)
+		if(startMessageCurrentStatus == Global.LEVEL_STATUS_NOT_COMPLETED)
 		{
 			startMessageNextStatus = Global.LEVEL_STATUS_1_STAR;
 			startMessageNextTimeString = ConvertToTimeString(Global.GetMissionController().levelTime1Star);
 		}
-		else if(status == Global.LEVEL_STATUS_NO_STARS)
+		else if(startMessageCurrentStatus == Global.LEVEL_STATUS_NO_STARS)
 		{
 			startMessageNextStatus = Global.LEVEL_STATUS_1_STAR;
 			startMessageNextTimeString = ConvertToTimeString(Global.GetMissionController().levelTime1Star);
 		}
-		else if(status == Global.LEVEL_STATUS_1_STAR)
+		else if(startMessageCurrentStatus == Global.LEVEL_STATUS_1_STAR)
 		{
 			startMessageNextStatus = Global.LEVEL_STATUS_2_STARS;
 			startMessageNextTimeString = ConvertToTimeString(Global.GetMissionController().levelTime2Stars);
 		}
-		else if(status == Global.LEVEL_STATUS_2_STARS)
+		else if(startMessageCurrentStatus == Global.LEVEL_STATUS_2_STARS)
 		{
 			startMessageNextStatus = Global.LEVEL_STATUS_3_STARS;
 			startMessageNextTimeString = ConvertToTimeString(Global.GetMissionController().levelTime3Stars);
 		}
-		else if(status == Global.LEVEL_STATUS_3_STARS)
+		else if(startMessageCurrentStatus == Global.LEVEL_STATUS_3_STARS)
 		{
 			// At three stars there is no higher target, so the record-to-beat time keeps whatever
 			// string it last held.

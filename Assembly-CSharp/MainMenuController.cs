@@ -39,7 +39,7 @@ public class MainMenuController : UnityEngine.MonoBehaviour {
 
 		// The flag is static, so the API is initialised once per run even when this menu scene is
 		// loaded again.
-		if( (bool)oneTimeAPI ) {
+		if( oneTimeAPI ) {
 			FOG.API.SetMode( APIMode._LocalHost );
 			
 			string gameKey = "YOUR_GAME_KEY";
@@ -178,12 +178,9 @@ public class MainMenuController : UnityEngine.MonoBehaviour {
 			else if(alpha == 1.0f)
 				FadeIn();
 			
-			var guiColor = GUI.color;
-			var fadeAlpha = alpha;
+			var fadeColor = GUI.color;
 			
-			var fadeColor = guiColor;
-			
-			fadeColor.a = fadeAlpha;
+			fadeColor.a = alpha;
 			
 			GUI.color = fadeColor;
 			// A negative depth draws the fade texture above the other GUI elements.
@@ -423,8 +420,6 @@ public class MainMenuController : UnityEngine.MonoBehaviour {
 	
 	public virtual UnityEngine.GUIContent GetLevelButtonContent(int id) {
 
-		int status = Global.GetMissionStatus(id);
-
 		string labelText = string.Empty;
 		string tooltip = string.Empty;
 
@@ -449,14 +444,10 @@ public class MainMenuController : UnityEngine.MonoBehaviour {
 			tooltip = (Global.GetMissionStarValue(id)).ToString();
 		}
 
-		GUIContent content = new UnityEngine.GUIContent(labelText, tooltip);
-
-		return content;
+		return new UnityEngine.GUIContent(labelText, tooltip);
 	}
 	
 	public virtual bool IsLevelEnabled(int id) {
-		
-		int status = Global.GetMissionStatus(id);
 		
 		bool canPlay = false;
 
@@ -530,9 +521,9 @@ public class MainMenuController : UnityEngine.MonoBehaviour {
 
 		Global.data = data;
 
-		Global.SetCarDamage(System.Convert.ToSingle(CheckForNull(data, "carDamage", (float)0)));
+		Global.SetCarDamage(System.Convert.ToSingle(CheckForNull(data, "carDamage", 0f)));
 
-		Global.SetVolume(System.Convert.ToSingle(CheckForNull(data, "volume", (float)1)));
+		Global.SetVolume(System.Convert.ToSingle(CheckForNull(data, "volume", 1f)));
 		// Quality defaults to the highest defined level when nothing is stored.
 		Global.SetQuality(System.Convert.ToInt32(CheckForNull(data, "quality", UnityEngine.QualitySettings.names.Length -1)));
 
@@ -546,11 +537,11 @@ public class MainMenuController : UnityEngine.MonoBehaviour {
 			Global.missionRecords[i] = System.Convert.ToSingle(CheckForNull(data, "levelTime_" + i.ToString(), 0));	
 		}
 
-		GlobalVars.score = System.Convert.ToInt32(CheckForNull(data, "totalScore", (int)0));
-		Global.gameCompleted = System.Convert.ToBoolean(CheckForNull(data, "gameCompleted", (bool)false));
+		GlobalVars.score = System.Convert.ToInt32(CheckForNull(data, "totalScore", 0));
+		Global.gameCompleted = System.Convert.ToBoolean(CheckForNull(data, "gameCompleted", false));
 		// Both flags are read from the same "gameCompleted" key, so a completed game counts its
 		// completion screen as already shown.
-		Global.gameCompletedScreenShown = System.Convert.ToBoolean(CheckForNull(data, "gameCompleted", (bool)false));
+		Global.gameCompletedScreenShown = System.Convert.ToBoolean(CheckForNull(data, "gameCompleted", false));
 
 		Debug.Log("Online storage loaded");
 
@@ -616,8 +607,8 @@ public class MainMenuController : UnityEngine.MonoBehaviour {
 		// GetInt returns 0 when the key is absent, so a fresh install starts with no score and the
 		// game not completed.
 		GlobalVars.score = UnityEngine.PlayerPrefs.GetInt("totalScore");
-		Global.gameCompleted = UnityEngine.PlayerPrefs.GetInt("gameCompleted") == 1 ? true : false;
-		Global.gameCompletedScreenShown = UnityEngine.PlayerPrefs.GetInt("gameCompleted") == 1 ? true : false;
+		Global.gameCompleted = UnityEngine.PlayerPrefs.GetInt("gameCompleted") == 1;
+		Global.gameCompletedScreenShown = UnityEngine.PlayerPrefs.GetInt("gameCompleted") == 1;
 	}
 
 

@@ -1,9 +1,9 @@
+/// <summary>
+/// Plain profile record; numeric fields are double, and strings default to empty rather than
+/// null.
+/// </summary>
 public class FOGUser
 {
-	/// <summary>
-	/// Plain profile record; numeric fields are double, and strings default to empty rather than
-	/// null.
-	/// </summary>
 	public double userId;
 	public string userName = "";
 	public string country = "";
